@@ -1,0 +1,39 @@
+using System;
+
+namespace PelleVik.Core.Models
+{
+    public static class CurrencyExtensions
+    {
+        /// <summary>
+        /// Maps a currency to the code string a POS expects.
+        /// </summary>
+        public static string ToValueString(this Currency currency)
+        {
+            switch (currency)
+            {
+                case Currency.TRY:
+                    // Only TRY maps to its own numeric code; EUR, USD and GBP all give "000".
+                    return "949";
+                case Currency.EUR:
+                    return "000";
+                case Currency.USD:
+                    return "000";
+                case Currency.GBP:
+                    return "000";
+                default:
+                    throw new ArgumentException("Not valid currency");
+            }
+        }
+    }
+
+    /// <summary>
+    /// The enum values match the numbers listed for TransactionInfo.Currency.
+    /// </summary>
+    public enum Currency
+    {
+        TRY = 949,
+        USD = 950,
+        EUR = 951,
+        GBP = 952
+    }
+}

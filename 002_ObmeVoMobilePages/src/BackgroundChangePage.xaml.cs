@@ -1,0 +1,89 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+using SkiaSharp;
+using ObmeVo.Mobile.Resources;
+using Spillman.Xamarin.Forms.ColorPicker;
+
+namespace ObmeVo.Mobile.Pages
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class BackgroundChangePage : ContentPage
+    {
+        string url;
+        public BackgroundChangePage(string _url)
+        {
+            InitializeComponent();
+            url = _url;
+            imgView.Source = url;
+        }
+
+        private async void BuSave_Clicked(object sender, EventArgs e)
+        {
+            try
+            {
+                // The binding context is the ColorPickerViewModel declared in the page XAML,
+                // shared with the colour picker view.
+                var data = (ColorPickerViewModel)BindingContext;
+
+                _ = data.Color;
+
+                //Get the photo to be decorated
+
+                var request = new WebClient();
+
+                // The whole picture is downloaded synchronously into memory before decoding; any
+                // network or decode failure lands in the catch and shows the generic error alert.
+                using (var stream = new MemoryStream(request.DownloadData(url)))
+                {
+                    //Determine the size of the photo, the information of the long and the width
+
+                    SKBitmap bitmap = SKBitmap.Decode(stream);
+                    SKImageInfo info = new SKImageInfo(bitmap.Width, bitmap.Height);
+                    SKSurface surface = SKSurface.Create(info);
+                    SKCanvas SkiaCanvas = surface.Canvas;
+
+                    // Clearing with the picked colour first means transparent areas of the picture
+                    // show that colour once the bitmap is drawn over it.
+                    SkiaCanvas.Clear(data.SKColor);
+
+                    //paint
+
+                    var paint = new SKPaint()
+                    {
+                        IsAntialias = true,
+                        FilterQuality = SKFilterQuality.High,
+                    };
+
+                    // Drawn at the bitmap's own size, so the saved image keeps the original width
+                    // and height.
+                    SkiaCanvas.DrawBitmap(bitmap, info.Rect, paint);
+                    SkiaCanvas.Flush();
+
+                    SKData Datas = surface.Snapshot().Encode();
+
+                    DependencyService.Get<SettingService.ISavePhotosToAlbum>().SavePhotosWithStream(Datas.ToArray());
+
+                }
+                // Reached only if every step above succeeded.
+                await DisplayAlert(AppResources.SuccessTitle, AppResources.ImageSaveSuccessMessage, AppResources.OkText);
+
+            }
+            catch (Exception error)
+            {
+
+                await DisplayAlert(AppResources.ErrorTtile, AppResources.UnknownErrorExceptionMessage, AppResources.OkText);
+            }
+        }
+
+        async void BuBack_Tapped(object sender, EventArgs e)
+        {
+            await Navigation.PopAsync();
+        }
+    }
+}

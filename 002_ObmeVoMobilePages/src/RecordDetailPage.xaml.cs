@@ -1,0 +1,79 @@
+using ObmeVo.Mobile.Helpers;
+using ObmeVo.Mobile.Pages.Templates;
+using ObmeVo.Mobile.Resources;
+using ObmeVo.Mobile.SettingService;
+using Stormlion.PhotoBrowser;
+using Rg.Plugins.Popup.Services;
+using System;
+using System.Collections.Generic;
+using System.Net;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace ObmeVo.Mobile.Pages
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class RecordDetailPage : ContentPage
+    {
+        string imgUrl = "";
+        int id;
+        public RecordDetailPage(string url,int id)
+        {
+            InitializeComponent();
+            // The busy overlay binds to IsBusy on this page, so the page must be its own binding
+            // context.
+            BindingContext = this;
+            imgUrl = url;
+            this.id = id;
+            Viewer.Source = imgUrl;
+        }
+
+        void BuImageView_Tapped(object sender, EventArgs e)
+        {
+            // The full-screen browser gets a single photo, so the action button's index is always
+            // 0.
+            List<Photo> photos = new List<Photo>() { new Photo() { URL = imgUrl } };
+            var photoBrowser = new PhotoBrowser()
+            {
+                Photos = photos,
+                ActionButtonPressed = (int index)=> { PhotoBrowser.Close(); },
+                EnableGrid = true
+            };
+            photoBrowser.Show();
+        }
+
+        private async void BuChangeBack_Clicked(object sender, EventArgs e)
+        {
+
+            await Navigation.PushAsync(new BackgroundChangePage(imgUrl));
+        }
+
+        private async void BuDelete_Clicked(object sender, EventArgs e)
+        {
+            // This call returns once the popup is shown, not when it is dismissed, so the pop
+            // below follows immediately.
+            await PopupNavigation.Instance.PushAsync(new DeletePopupPage(id));
+            // Removing from PopUp stack
+
+            await PopupNavigation.Instance.PopAsync();
+        }
+
+        async void BuBack_Tapped(object sender, EventArgs e)
+        {
+            await Navigation.PopAsync();
+        }
+
+        private async void BuSave_Clicked(object sender, EventArgs e)
+        {
+            // Setting IsBusy shows the loading overlay; it is cleared only after the alert is
+            // dismissed, and an exception here leaves it shown.
+            IsBusy = true;
+            WebClient webClient = new WebClient();
+            // DownloadData is synchronous and blocks the UI thread until the whole image arrives.
+            byte[] img = webClient.DownloadData(imgUrl);
+            DependencyService.Get<ISavePhotosToAlbum>().SavePhotosWithStream(img);
+            await DisplayAlert(AppResources.SuccessTitle, AppResources.ImageSaveSuccessMessage, AppResources.OkText);
+            IsBusy = false;
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace ObmeVo.Shared.Enums
+{
+    /// <summary>
+    /// Kind of package buyer.
+    /// </summary>
+    public enum PackageType
+    {
+        Personal,
+        Company
+    }
+}

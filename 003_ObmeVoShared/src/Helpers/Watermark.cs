@@ -1,0 +1,59 @@
+using System.IO;
+using SixLabors.ImageSharp;
+using SixLabors.ImageSharp.PixelFormats;
+using SixLabors.ImageSharp.Processing;
+using SixLabors.Primitives;
+
+namespace ObmeVo.Shared.Helpers
+{
+    /// <summary>
+    /// Stamps a watermark stretched to the full image size onto a PNG and writes it back to the
+    /// same path.
+    /// </summary>
+    public static class Watermark
+    {
+        /// <summary>
+        /// Static state shared by every call, so calls running at the same time overwrite each
+        /// other's images.
+        /// </summary>
+        private static Image<Rgba32> originImage;
+        private static Image<Rgba32> watermarkImage;
+
+        /// <summary>
+        /// Saves a copy before stamping, then overwrites the source path with the stamped result.
+        /// </summary>
+        public static void Watermarkfunction(string path,string iki)
+        {
+            originImage = Image.Load(path);
+            // The copy's name comes from replacing ".png" with iki plus "_Dormenex.png", so a path
+            // without ".png" overwrites the source here.
+            originImage.Save(path.Replace(".png", iki + "_Dormenex.png"));
+            // Relative path, so it resolves against the process working directory.
+            watermarkImage = Image.Load("watermark.png");
+            ResizePic(watermarkImage, originImage.Width, originImage.Height);
+            // Drawn at half opacity from the top-left corner, so it covers the whole image once
+            // resized.
+            originImage.Mutate(i => i.DrawImage(watermarkImage, new Point(0, 0), 0.5F));
+            
+            
+            var filename = Path.GetFileNameWithoutExtension(path);
+            
+            
+            originImage.Save(path, new SixLabors.ImageSharp.Formats.Png.PngEncoder());
+        }
+
+        /// <summary>
+        /// BoxPad scales the image to fit inside the box and pads the rest, keeping the aspect
+        /// ratio, so the result is exactly maxWidth by maxHeight.
+        /// </summary>
+        private static void ResizePic(Image<Rgba32> image, int maxWidth, int maxHeight)
+        {
+            var resizeOptions = new ResizeOptions
+            {
+                Mode = ResizeMode.BoxPad,
+                Size = new Size(maxWidth, maxHeight),
+            };
+            image.Mutate(x => x.Resize(resizeOptions));
+        }
+    }
+}

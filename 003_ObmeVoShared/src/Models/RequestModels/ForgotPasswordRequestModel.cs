@@ -1,0 +1,10 @@
+namespace ObmeVo.Shared.Models.RequestModels
+{
+    /// <summary>
+    /// Email address for the forgot-password request.
+    /// </summary>
+    public class ForgotPasswordRequestModel
+    {
+        public string Email { get; set; }
+    }
+}
