@@ -2,7 +2,6 @@ using System.IO;
 using SixLabors.ImageSharp;
 using SixLabors.ImageSharp.PixelFormats;
 using SixLabors.ImageSharp.Processing;
-using SixLabors.Primitives;
 
 namespace ObmeVo.Shared.Helpers
 {
@@ -24,12 +23,12 @@ namespace ObmeVo.Shared.Helpers
         /// </summary>
         public static void Watermarkfunction(string path,string iki)
         {
-            originImage = Image.Load(path);
+            originImage = Image.Load<Rgba32>(path);
             // The copy's name comes from replacing ".png" with iki plus "_Dormenex.png", so a path
             // without ".png" overwrites the source here.
             originImage.Save(path.Replace(".png", iki + "_Dormenex.png"));
             // Relative path, so it resolves against the process working directory.
-            watermarkImage = Image.Load("watermark.png");
+            watermarkImage = Image.Load<Rgba32>("watermark.png");
             ResizePic(watermarkImage, originImage.Width, originImage.Height);
             // Drawn at half opacity from the top-left corner, so it covers the whole image once
             // resized.
