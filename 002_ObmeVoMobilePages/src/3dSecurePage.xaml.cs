@@ -98,7 +98,7 @@ namespace ObmeVo.Mobile.Pages
                         {
                             LoginResponseModel model = JsonConvert.DeserializeObject<LoginResponseModel>(await message.Content.ReadAsStringAsync());
                             model.Ip = Constants.UserInfo.Ip;
-                            model.Token = Helpers.Settings.Token;
+                            model.Token = Settings.Token;
                             Settings.UserInfo = JsonConvert.SerializeObject(model);
                             Settings.IsLogin = "true";
                             Constants.UserInfo = model;
@@ -156,7 +156,7 @@ namespace ObmeVo.Mobile.Pages
                         {
                             LoginResponseModel model = JsonConvert.DeserializeObject<LoginResponseModel>(await message.Content.ReadAsStringAsync());
                             model.Ip = Constants.UserInfo.Ip;
-                            model.Token = Helpers.Settings.Token;
+                            model.Token = Settings.Token;
                             Settings.UserInfo = JsonConvert.SerializeObject(model);
                             Settings.IsLogin = "true";
                             Constants.UserInfo = model;

@@ -77,7 +77,7 @@ namespace ObmeVo.Mobile.Pages
             catch (Exception error)
             {
 
-                await DisplayAlert(AppResources.ErrorTtile, AppResources.UnknownErrorExceptionMessage, AppResources.OkText);
+                await DisplayAlert(AppResources.ErrorTitle, AppResources.UnknownErrorExceptionMessage, AppResources.OkText);
             }
         }
 

@@ -55,19 +55,19 @@ namespace ObmeVo.Mobile.Pages
                 // failed attempt must be re-entered from scratch.
                 if (response.IsSuccessStatusCode)
                 {
-                    await DisplayAlert(Resources.AppResources.SuccessTitle, Resources.AppResources.SuccessMessage, Resources.AppResources.OkText);
+                    await DisplayAlert(Mobile.Resources.AppResources.SuccessTitle, Mobile.Resources.AppResources.SuccessMessage, Mobile.Resources.AppResources.OkText);
                     await Navigation.PopAsync();
                 }
                 else
                 {
-                    await DisplayAlert(Resources.AppResources.ErrorTitle, Resources.AppResources.ErrorMessage, Resources.AppResources.OkText);
+                    await DisplayAlert(Mobile.Resources.AppResources.ErrorTitle, Mobile.Resources.AppResources.ErrorMessage, Mobile.Resources.AppResources.OkText);
                     await Navigation.PopAsync();
                 }
 
             }
             else
             {
-                await DisplayAlert(Resources.AppResources.ErrorTitle, Resources.AppResources.TextLenghtX, Resources.AppResources.OkText);
+                await DisplayAlert(Mobile.Resources.AppResources.ErrorTitle, Mobile.Resources.AppResources.TextLenghtX, Mobile.Resources.AppResources.OkText);
 
             }
             IsBusy = false;

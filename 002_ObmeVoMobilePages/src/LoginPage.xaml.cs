@@ -9,7 +9,6 @@ using System.Net.Http;
 using System.Text;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using ObmeVo.Shared.Extensions;
 using ObmeVo.Shared.Models.RequestModels;
 
 namespace ObmeVo.Mobile.Pages

@@ -8,7 +8,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static ObmeVo.Mobile.Helpers.Constants;
+using static ObmeVo.Mobile.Pages.Constants;
 using static Plugin.Settings.CrossSettings;
 
 namespace ObmeVo.Mobile.Pages

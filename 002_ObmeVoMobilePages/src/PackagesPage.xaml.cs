@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 
-using ObmeVo.Mobile.Utilities;
+using ObmeVo.Shared.Utilities;
 using Xamarin.Forms;
 using PelleVik.Core;
 using System.Threading.Tasks;
@@ -54,7 +54,7 @@ namespace ObmeVo.Mobile.Pages
                 Packages = Packages.OrderBy(s => s.CreditValue).ToList();
                 Packages.First().Name = Packages.First().Name ?? "";
                 await MakePurchase();
-                LvPerPackages.ItemsSource = Packages.Where(s => s.PackageType == PackageType.PerPackage).ToList();
+                LvPerPackages.ItemsSource = Packages.Where(s => s.PackageType == PackageType.Personal).ToList();
             }
         }
         protected override async void OnAppearing()
@@ -158,7 +158,7 @@ namespace ObmeVo.Mobile.Pages
             }
             else
             {
-                await DisplayAlert(Resources.AppResources.ErrorTitle, Resources.AppResources.PayFail, Resources.AppResources.OkText);
+                await DisplayAlert(Mobile.Resources.AppResources.ErrorTitle, Mobile.Resources.AppResources.PayFail, Mobile.Resources.AppResources.OkText);
             }
             
             using (var client = new HttpClient())

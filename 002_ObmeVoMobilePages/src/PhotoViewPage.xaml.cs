@@ -1,4 +1,4 @@
-using PelleVik.Shared.Helpers;
+using ObmeVo.Shared.Helpers;
 using ObmeVo.Mobile.Pages.Templates;
 using ObmeVo.Mobile.Resources;
 using ObmeVo.Shared.Models.ResponseModels;

@@ -2,7 +2,7 @@ using System;
 using System.Net.Http.Headers;
 using System.Net.Http;
 using System.Net;
-using ObmeVo.Mobile.Models;
+using ObmeVo.Shared.Models;
 using ObmeVo.Mobile;
 using Newtonsoft.Json;
 using Plugin.Multilingual;
