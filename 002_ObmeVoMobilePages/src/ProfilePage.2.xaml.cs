@@ -32,7 +32,9 @@ namespace ObmeVo.Mobile.Pages
         #region Layout
         private static object GetResource(string key)
         {
-            return Application.Current.Resources[key];
+            var value = Application.Current.Resources[key];
+            // The fonts are declared with OnPlatform: as in XAML, this platform's value is given.
+            return value is OnPlatform<string> onPlatform ? (string)onPlatform : value;
         }
 
         private static string Translate(string key)

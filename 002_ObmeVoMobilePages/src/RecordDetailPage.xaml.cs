@@ -50,12 +50,8 @@ namespace ObmeVo.Mobile.Pages
 
         private async void BuDelete_Clicked(object sender, EventArgs e)
         {
-            // This call returns once the popup is shown, not when it is dismissed, so the pop
-            // below follows immediately.
+            // The popup closes itself once it is answered.
             await PopupNavigation.Instance.PushAsync(new DeletePopupPage(id));
-            // Removing from PopUp stack
-
-            await PopupNavigation.Instance.PopAsync();
         }
 
         async void BuBack_Tapped(object sender, EventArgs e)

@@ -197,8 +197,10 @@ namespace ObmeVo.Device
             switch (element)
             {
                 case Label label:
-                    var text = label.Text ?? label.FormattedText?.ToString();
-                    return string.IsNullOrEmpty(text) ? null : $"label {named}\"{text}\"";
+                    // A long text shows its first line.
+                    var text = (label.Text ?? label.FormattedText?.ToString())?.Trim();
+                    var lines = text?.Split('\n');
+                    return string.IsNullOrEmpty(text) ? null : $"label {named}\"{lines[0].Trim()}\"{(lines.Length > 1 ? " ..." : "")}";
                 case Entry entry:
                     return $"entry {named}({entry.Placeholder}): {entry.Text}";
                 case Editor editor:
@@ -277,18 +279,24 @@ namespace ObmeVo.Device
             return names;
         }
 
+        /// <summary>
+        /// The element with that x:Name or showing that text: on the top popup, then, where the
+        /// popup does not show it, on the page beneath.
+        /// </summary>
         Element Find(string word, Func<Element, bool> kind = null)
         {
-            var screen = TopScreen;
-            if (screen == null)
-                return null;
-            var names = NamesOf(screen);
-            var named = names.Where(n => n.Value == word).Select(n => n.Key).OfType<Element>().FirstOrDefault(e => kind == null || kind(e));
-            if (named != null && (!(named is VisualElement v) || v.IsVisible))
-                return named;
-            var shown = Visible(screen, 0).Select(s => s.Item1).Where(e => kind == null || kind(e)).ToList();
-            return shown.FirstOrDefault(e => Shows(e, word, StringComparison.Ordinal))
-                ?? shown.FirstOrDefault(e => Shows(e, word, StringComparison.OrdinalIgnoreCase));
+            foreach (var screen in new[] { TopScreen, _shownPage }.Where(s => s != null).Distinct())
+            {
+                var named = NamesOf(screen).Where(n => n.Value == word).Select(n => n.Key).OfType<Element>().FirstOrDefault(e => kind == null || kind(e));
+                if (named != null && (!(named is VisualElement v) || v.IsVisible))
+                    return named;
+                var shown = Visible(screen, 0).Select(s => s.Item1).Where(e => kind == null || kind(e)).ToList();
+                var found = shown.FirstOrDefault(e => Shows(e, word, StringComparison.Ordinal))
+                    ?? shown.FirstOrDefault(e => Shows(e, word, StringComparison.OrdinalIgnoreCase));
+                if (found != null)
+                    return found;
+            }
+            return null;
         }
 
         static bool Shows(Element element, string word, StringComparison comparison)
@@ -333,7 +341,10 @@ namespace ObmeVo.Device
         void Type(string arg)
         {
             var parts = arg.Split(new[] { ' ' }, 2);
-            if (Find(parts[0], e => e is InputView) is InputView input)
+            // A named view that is no entry itself, such as a colour picker, takes the text in its
+            // first entry.
+            var found = Find(parts[0]);
+            if ((found is InputView ? found : found == null ? null : Visible(found, 0).Select(v => v.Item1).FirstOrDefault(e => e is InputView)) is InputView input)
                 input.Text = parts.Length > 1 ? parts[1] : "";
             else
                 Print($"no entry named \"{parts[0]}\"");

@@ -31,7 +31,7 @@ namespace Stormlion.PhotoBrowser
                 action.Clicked += (s, e) => ActionButtonPressed?.Invoke(index);
                 list.Children.Add(action);
             }
-            _shown = new ContentPage { Title = "PhotoBrowser", Content = list };
+            _shown = new PhotoBrowserPage { Content = list };
             Application.Current.MainPage.Navigation.PushModalAsync(_shown);
         }
 
@@ -40,6 +40,10 @@ namespace Stormlion.PhotoBrowser
             if (_shown != null)
                 Application.Current.MainPage.Navigation.PopModalAsync();
             _shown = null;
+        }
+
+        class PhotoBrowserPage : ContentPage
+        {
         }
     }
 }
