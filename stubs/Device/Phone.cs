@@ -211,7 +211,7 @@ namespace ObmeVo.Device
                     var source = SourceOf(image.Source);
                     return source == null ? null : $"image {named}{source}";
                 case Picker picker:
-                    return $"picker {named}: {string.Join(" | ", picker.Items)} (picked: {picker.SelectedItem})";
+                    return $"picker {named}{string.Join(" | ", picker.Items)} (picked: {picker.SelectedItem})";
                 case ItemsView _:
                 case ListView _:
                     return $"list {named}";

@@ -49,6 +49,8 @@ namespace ObmeVo.Tests
             Server = server;
             Data = data ?? Directory.CreateTempSubdirectory("obmevo-").FullName;
             Photo = photo;
+            Plugin.InAppBilling.CrossInAppBilling.Store.Prices.Clear();
+            Plugin.InAppBilling.CrossInAppBilling.Store.PayPurchases = false;
             Restart();
         }
 
@@ -102,6 +104,29 @@ namespace ObmeVo.Tests
         public string LogIn(string email, string password)
         {
             return Do($"type TbEmail {email}", $"type TbPassword {password}", "tap Log in", "show");
+        }
+
+        /// <summary>
+        /// Buys a package through the profile's link, with the store stand-in set to pay by this
+        /// test's own call; answers what the purchase printed.
+        /// </summary>
+        public string BuyPackage(string name)
+        {
+            Plugin.InAppBilling.CrossInAppBilling.Store.PayPurchases = true;
+            try
+            {
+                return Do("tap TbFullName", "tap TbPackageName", $"tap {name}");
+            }
+            finally
+            {
+                Plugin.InAppBilling.CrossInAppBilling.Store.PayPurchases = false;
+            }
+        }
+
+        public string Setting(string key)
+        {
+            var settings = Newtonsoft.Json.JsonConvert.DeserializeObject<System.Collections.Generic.Dictionary<string, string>>(File.ReadAllText(Path.Combine(Data, "settings.json")));
+            return settings.TryGetValue(key, out var value) ? value : null;
         }
 
         public void Dispose()
