@@ -81,7 +81,7 @@ namespace ObmeVo.Device
                 {
                     quiet.Restart();
                 }
-                else if (quiet.ElapsedMilliseconds > 250)
+                else if (quiet.ElapsedMilliseconds > 400)
                 {
                     return true;
                 }
