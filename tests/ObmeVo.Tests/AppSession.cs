@@ -135,5 +135,15 @@ namespace ObmeVo.Tests
         }
 
         public static string NewEmail() => $"u{Guid.NewGuid():N}@example.com";
+
+        /// <summary>
+        /// A new user registered and logged in on a fresh start.
+        /// </summary>
+        public static AppSession LoggedIn(ServerFixture server, string photo = null)
+        {
+            var app = new AppSession(server, photo: photo);
+            app.RegisterAndLogIn(NewEmail());
+            return app;
+        }
     }
 }

@@ -35,20 +35,13 @@ namespace ObmeVo.Tests
             return path;
         }
 
-        static AppSession LoggedIn(ServerFixture server, string photo = null)
-        {
-            var app = new AppSession(server, photo: photo);
-            app.RegisterAndLogIn(AppSession.NewEmail());
-            return app;
-        }
-
         static string[] Media(string screen) => screen.Split('\n').Select(l => l.Trim()).Where(l => l.StartsWith("image http")).Select(l => l.Substring(6)).ToArray();
 
         // Job 6
         [Fact]
         public void MainPage_ShowsTheUserAsksForTheCameraAndOpensEachTile()
         {
-            using var app = LoggedIn(_server);
+            using var app = AppSession.LoggedIn(_server);
             var main = app.Do("tap TbFullName", "type TbTitle2 Engineer", "tap Save", "show");
             Assert.Contains("label TbFullName \"Ada Lovelace\"", main);
             Assert.Contains("label TbTitle \"Engineer\"", main);
@@ -66,7 +59,7 @@ namespace ObmeVo.Tests
         [Fact]
         public void Crop_TakesAndPicksPhotosCountsCreditsAndSavesTheResult()
         {
-            using var app = LoggedIn(_server, Photo());
+            using var app = AppSession.LoggedIn(_server, Photo());
             app.BuyPackage("Starter");
             Assert.Contains("label TbPackageDetail \"Crop - 5/5\"", app.Do("tap Take a photo", "tap Electronics", "show"));
 
@@ -83,7 +76,7 @@ namespace ObmeVo.Tests
         [Fact]
         public void Crop_WithoutAPackageOrAPhotoGoesBackWithItsAlert()
         {
-            using var app = LoggedIn(_server);
+            using var app = AppSession.LoggedIn(_server);
             app.BuyPackage("Starter");
             var noPhoto = app.Do("tap Take a photo", "tap Electronics", "tap Camera", "show");
             Assert.Contains("alert: No Camera | :( No camera available. | [OK]", noPhoto);
@@ -100,7 +93,7 @@ namespace ObmeVo.Tests
         [Fact]
         public void Records_ShowTheCropsAndTheDetailSavesShowsAndDeletesOne()
         {
-            using var app = LoggedIn(_server, Photo());
+            using var app = AppSession.LoggedIn(_server, Photo());
             app.BuyPackage("Starter");
             app.Do("tap Take a photo", "tap Electronics", "tap Camera", "tap positive", "tap Gallery", "tap positive", "back", "back");
             var grid = Media(app.Do("tap My records", "show"));
@@ -122,7 +115,7 @@ namespace ObmeVo.Tests
         [Fact]
         public void Records_AlertAtTheLimitOf25()
         {
-            using var app = LoggedIn(_server, Photo());
+            using var app = AppSession.LoggedIn(_server, Photo());
             app.BuyPackage("Plus");
             using var client = new HttpClient();
             client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", app.Setting("Token"));
@@ -140,7 +133,7 @@ namespace ObmeVo.Tests
         [Fact]
         public void BackgroundChange_PutsThePictureOnThePickedColour()
         {
-            using var app = LoggedIn(_server, Photo());
+            using var app = AppSession.LoggedIn(_server, Photo());
             app.BuyPackage("Starter");
             app.Do("tap Take a photo", "tap Electronics", "tap Camera", "tap positive", "back", "back");
             var media = Media(app.Do("tap My records", "show"))[0];

@@ -14,18 +14,11 @@ namespace ObmeVo.Tests
             _server = server;
         }
 
-        AppSession LoggedIn()
-        {
-            var app = new AppSession(_server);
-            app.RegisterAndLogIn(AppSession.NewEmail());
-            return app;
-        }
-
         // Job 11
         [Fact]
         public void Profile_SavesTitleAndPhoneAndAvatarAndOpensItsLinks()
         {
-            using var app = LoggedIn();
+            using var app = AppSession.LoggedIn(_server);
             var profile = app.Do("tap TbFullName", "show");
             Assert.Contains("label TbFullName \"Ada Lovelace\"", profile);
             Assert.Contains("label TbPackageName \"You can tap here to buy a package.\"", profile);
@@ -53,7 +46,7 @@ namespace ObmeVo.Tests
         [Fact]
         public void Packages_ShowsPersonalPackagesAndAPaidPurchaseAddsCredit()
         {
-            using var app = LoggedIn();
+            using var app = AppSession.LoggedIn(_server);
             var list = app.Do("tap TbFullName", "tap TbPackageName", "show");
             Assert.Matches("label \"Starter\"\\s+label \"Standard\"\\s+label \"Plus\"\\s+label \"My package\"", list);
             Assert.DoesNotContain("Business", list);
@@ -69,7 +62,7 @@ namespace ObmeVo.Tests
         [Fact]
         public void Packages_ShowStorePricesAndAnUnpaidPurchaseGivesNoCredit()
         {
-            using var app = LoggedIn();
+            using var app = AppSession.LoggedIn(_server);
             CrossInAppBilling.Store.Prices["2"] = "₺29,99";
             Assert.Matches("label \"Standard\"\\s+label \"₺29,99\"", app.Do("tap TbFullName", "tap TbPackageName", "show"));
 
@@ -84,7 +77,7 @@ namespace ObmeVo.Tests
         [Fact]
         public void Settings_SwitchesTheLanguageAndLogsOut()
         {
-            using var app = LoggedIn();
+            using var app = AppSession.LoggedIn(_server);
             var turkish = app.Do("tap Settings", "pick PicLanguage Turkish", "show");
             Assert.StartsWith("== MainPage", turkish);
             Assert.Contains("label \"Fotoğraf çek\"", turkish);
