@@ -40,7 +40,7 @@ namespace ObmeVo.Tests
         [Fact]
         public void Register_GivesAnAlertForAnEmptyFieldMissingConsentAndATakenEmail()
         {
-            using var app = AtLoginPage();
+            using var app = new AppSession(_server);
             var email = AppSession.NewEmail();
             app.RegisterAndLogIn(email);
             app.Do("tap Settings", "tap Sign out", "tap or sign up");
@@ -57,7 +57,7 @@ namespace ObmeVo.Tests
         [Fact]
         public void Login_SavesTheSessionAndGivesAlertsForAnEmptyFieldAndAWrongPassword()
         {
-            using var app = AtLoginPage();
+            using var app = new AppSession(_server);
             var email = AppSession.NewEmail();
             app.RegisterAndLogIn(email);
             app.Do("tap Settings", "tap Sign out");
@@ -77,7 +77,7 @@ namespace ObmeVo.Tests
         [Fact]
         public void ForgotPassword_SendsTheMailAndAlertsOnAnEmptyField()
         {
-            using var app = AtLoginPage();
+            using var app = new AppSession(_server);
             var email = AppSession.NewEmail();
             app.RegisterAndLogIn(email);
             app.Do("tap Settings", "tap Sign out", "tap Forgot password");
@@ -104,7 +104,7 @@ namespace ObmeVo.Tests
         [Fact]
         public void ChangePassword_ChangesItSoTheNewOneLogsIn()
         {
-            using var app = AtLoginPage();
+            using var app = new AppSession(_server);
             var email = AppSession.NewEmail();
             app.RegisterAndLogIn(email);
             var changed = app.Do("tap TbFullName", "tap Change password", "type ENOldPassword pw1", "type EntNewPassword pw2",
@@ -120,7 +120,7 @@ namespace ObmeVo.Tests
         [Fact]
         public void ChangePassword_AlertsOnAWrongOldPasswordAndAnEmptyField()
         {
-            using var app = AtLoginPage();
+            using var app = new AppSession(_server);
             var email = AppSession.NewEmail();
             app.RegisterAndLogIn(email);
             app.Do("tap TbFullName", "tap Change password");
