@@ -153,7 +153,7 @@ namespace ObmeVo.Tests
             var info = new TransactionInfo { Amount = 10m };
             Assert.Equal("10.00", info.AmountStr());
             Assert.Equal("10,00", info.AmountStr(new CultureInfo("tr-TR")));
-            Assert.Equal(("949", "000", "000", "000"),
+            Assert.Equal(("949", "840", "978", "826"),
                 (Currency.TRY.ToValueString(), Currency.USD.ToValueString(), Currency.EUR.ToValueString(), Currency.GBP.ToValueString()));
             Assert.Throws<ArgumentException>(() => ((Currency)1).ToValueString());
             Assert.Equal(("application/xml", "application/json", "application/x-www-form-urlencoded"),

@@ -12,14 +12,14 @@ namespace PelleVik.Core.Models
             switch (currency)
             {
                 case Currency.TRY:
-                    // Only TRY maps to its own numeric code; EUR, USD and GBP all give "000".
+                    // Each currency maps to its own ISO 4217 numeric code.
                     return "949";
                 case Currency.EUR:
-                    return "000";
+                    return "978";
                 case Currency.USD:
-                    return "000";
+                    return "840";
                 case Currency.GBP:
-                    return "000";
+                    return "826";
                 default:
                     throw new ArgumentException("Not valid currency");
             }

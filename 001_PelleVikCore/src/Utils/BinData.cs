@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Threading;
 using PelleVik.Core.Models.Bin;
 using Newtonsoft.Json;
 
@@ -1119,8 +1120,9 @@ namespace PelleVik.Core.Utils
             {
                 if (_binRecords != null) return _binRecords;
                 // If the JSON fails to parse, JsonConvert throws, the field stays null, and the
-                // next read tries the parse again and throws again.
-                _binRecords = JsonConvert.DeserializeObject<List<BinRecord>>(Data);
+                // next read tries the parse again and throws again. Of two first reads at once,
+                // only the first parse to finish is kept, so both get the same list.
+                Interlocked.CompareExchange(ref _binRecords, JsonConvert.DeserializeObject<List<BinRecord>>(Data), null);
                 return _binRecords;
             }
         }
