@@ -48,132 +48,160 @@ namespace ObmeVo.Mobile.Pages
 
 		private async void PayBrowser_Navigated(object sender, WebNavigatedEventArgs e)
 		{
-			await Task.Delay(100);
-			IsBusy = false;
-
-			if(e.Url.Contains("https://api.shop.example/api/Order/ProcessOrderResult"))
+			try
 			{
-                var val = await PayBrowser.EvaluateJavaScriptAsync("document.body.innerHTML" );
-                if (Device.RuntimePlatform == "Android")
-                {
-                    string jsonStr = val.Replace(@"<pre style=""word-wrap: break-word; white-space: pre-wrap;"">", string.Empty);
+				await Task.Delay(100);
+				IsBusy = false;
 
-                    jsonStr = jsonStr.Replace("</pre>", string.Empty);
-                    jsonStr = jsonStr.Replace(@"\", string.Empty);
-                    jsonStr = jsonStr.Replace(@"u003Cpre style=""word-wrap: break-word; white-space: pre-wrap;"">", string.Empty);
-                    jsonStr = jsonStr.Replace("u003C/pre>", string.Empty);
-
-                    string last = jsonStr;
-
-                    ReturnMessageModel messageModel;
-                    if (jsonStr.Contains("<a dir"))
+				if(e.Url.Contains("https://api.shop.example/api/Order/ProcessOrderResult"))
+				{
+                    var val = await PayBrowser.EvaluateJavaScriptAsync("document.body.innerHTML" );
+                    if (Device.RuntimePlatform == "Android")
                     {
-                        var fi = jsonStr.Substring(0, jsonStr.IndexOf("<a"));
-                        int ind = jsonStr.IndexOf("a>,") + 2;
-                        var se = jsonStr.Substring(ind, jsonStr.Length - ind);
-                        jsonStr = fi + "\"\"" + se;
-                        messageModel = JsonConvert.DeserializeObject<ReturnMessageModel>(jsonStr);
-                    }
-                    else
-                    {
-                        messageModel = JsonConvert.DeserializeObject<ReturnMessageModel>(last);
-                    }
-                    if (messageModel == null)
-                    {
-                        await Navigation.PopAsync();
-                        await DisplayAlert("Hata", "Ödeme sırasında hata oluştu", "Tamam");
-                        return;
-                    }
+                        string jsonStr = val.Replace(@"<pre style=""word-wrap: break-word; white-space: pre-wrap;"">", string.Empty);
 
-                    if (messageModel.IsSuccess)
-                    {
-                        IsBusy = true;
+                        jsonStr = jsonStr.Replace("</pre>", string.Empty);
+                        jsonStr = jsonStr.Replace(@"\", string.Empty);
+                        jsonStr = jsonStr.Replace(@"u003Cpre style=""word-wrap: break-word; white-space: pre-wrap;"">", string.Empty);
+                        jsonStr = jsonStr.Replace("u003C/pre>", string.Empty);
 
-                        OrderCompalateRequestModel requestModel = new OrderCompalateRequestModel();
-                        requestModel.SelectedPackage = package;
-                        Uri httpUri = new Uri(string.Format(Constants.BASEURI + "User/OrderComplate", string.Empty));
-                        var httpContent = new StringContent(JsonConvert.SerializeObject(requestModel), Encoding.UTF8, "application/json");
-                        HttpResponseMessage message = await _client.PostAsync(httpUri, httpContent);
-                        if (message.IsSuccessStatusCode)
+                        string last = jsonStr;
+
+                        ReturnMessageModel messageModel;
+                        if (jsonStr.Contains("<a dir"))
                         {
-                            LoginResponseModel model = JsonConvert.DeserializeObject<LoginResponseModel>(await message.Content.ReadAsStringAsync());
-                            model.Ip = Constants.UserInfo.Ip;
-                            model.Token = Settings.Token;
-                            Settings.UserInfo = JsonConvert.SerializeObject(model);
-                            Settings.IsLogin = "true";
-                            Constants.UserInfo = model;
+                            var fi = jsonStr.Substring(0, jsonStr.IndexOf("<a"));
+                            int ind = jsonStr.IndexOf("a>,") + 2;
+                            var se = jsonStr.Substring(ind, jsonStr.Length - ind);
+                            jsonStr = fi + "\"\"" + se;
+                            messageModel = JsonConvert.DeserializeObject<ReturnMessageModel>(jsonStr);
+                        }
+                        else
+                        {
+                            messageModel = JsonConvert.DeserializeObject<ReturnMessageModel>(last);
+                        }
+                        if (messageModel == null)
+                        {
+                            await Navigation.PopAsync();
+                            await DisplayAlert("Hata", "Ödeme sırasında hata oluştu", "Tamam");
+                            return;
                         }
 
-                        IsBusy = false;
-
-                        await Navigation.PopToRootAsync();
-                        await DisplayAlert("Başarılı", "Ödeme başarılı", "Tamam");
-                    }
-                    else
-                    {
-                        await Navigation.PopAsync();
-                        await DisplayAlert("Hata", "Ödeme sırasında hata oluştu", "Tamam");
-                    }
-                }
-                else if(Device.RuntimePlatform == "iOS")
-                {
-                    string jsonStr = val.Replace(@"<pre style=\""word-wrap: break-word; white-space: pre-wrap;\"">", string.Empty);
-
-                    jsonStr = jsonStr.Replace("</pre>", string.Empty);
-                    jsonStr = jsonStr.Replace(@"\", string.Empty);
-
-                    string last = jsonStr;
-
-                    ReturnMessageModel messageModel;
-                    if (jsonStr.Contains("<a dir"))
-                    {
-                        var fi = jsonStr.Substring(0, jsonStr.IndexOf("<a"));
-                        int ind = jsonStr.IndexOf("a>,") + 2;
-                        var se = jsonStr.Substring(ind, jsonStr.Length - ind);
-                        jsonStr = fi + "\"\"" + se;
-                        messageModel = JsonConvert.DeserializeObject<ReturnMessageModel>(jsonStr);
-                    }
-                    else
-                    {
-                        messageModel = JsonConvert.DeserializeObject<ReturnMessageModel>(last);
-                    }
-                    if (messageModel == null)
-                    {
-                        await Navigation.PopAsync();
-                        await DisplayAlert("Hata", "Ödeme sırasında hata oluştu", "Tamam");
-                        return;
-                    }
-                    if (messageModel.IsSuccess)
-                    {
-                        IsBusy = true;
-
-                        OrderCompalateRequestModel requestModel = new OrderCompalateRequestModel();
-                        requestModel.SelectedPackage = package;
-                        Uri httpUri = new Uri(string.Format(Constants.BASEURI + "User/OrderComplate", string.Empty));
-                        var httpContent = new StringContent(JsonConvert.SerializeObject(requestModel), Encoding.UTF8, "application/json");
-                        HttpResponseMessage message = await _client.PostAsync(httpUri, httpContent);
-                        if (message.IsSuccessStatusCode)
+                        if (messageModel.IsSuccess)
                         {
-                            LoginResponseModel model = JsonConvert.DeserializeObject<LoginResponseModel>(await message.Content.ReadAsStringAsync());
-                            model.Ip = Constants.UserInfo.Ip;
-                            model.Token = Settings.Token;
-                            Settings.UserInfo = JsonConvert.SerializeObject(model);
-                            Settings.IsLogin = "true";
-                            Constants.UserInfo = model;
+                            IsBusy = true;
+
+                            OrderCompalateRequestModel requestModel = new OrderCompalateRequestModel();
+                            requestModel.SelectedPackage = package;
+                            Uri httpUri = new Uri(string.Format(Constants.BASEURI + "User/OrderComplate", string.Empty));
+                            var httpContent = new StringContent(JsonConvert.SerializeObject(requestModel), Encoding.UTF8, "application/json");
+                            HttpResponseMessage message = await _client.PostAsync(httpUri, httpContent);
+                            if (message.IsSuccessStatusCode)
+                            {
+                                LoginResponseModel model = JsonConvert.DeserializeObject<LoginResponseModel>(await message.Content.ReadAsStringAsync());
+                                model.Ip = Constants.UserInfo.Ip;
+                                model.Token = Settings.Token;
+                                Settings.UserInfo = JsonConvert.SerializeObject(model);
+                                Settings.IsLogin = "true";
+                                Constants.UserInfo = model;
+                            }
+                            else
+                            {
+                                // The order was not completed, so the payment is not shown as successful.
+                                IsBusy = false;
+                                await Navigation.PopAsync();
+                                await DisplayAlert("Hata", "Ödeme sırasında hata oluştu", "Tamam");
+                                return;
+                            }
+
+                            IsBusy = false;
+
+                            await Navigation.PopToRootAsync();
+                            await DisplayAlert("Başarılı", "Ödeme başarılı", "Tamam");
                         }
-
-                        IsBusy = false;
-
-                        await Navigation.PopToRootAsync();
-                        await DisplayAlert("Başarılı", "Ödeme başarılı", "Tamam");
+                        else
+                        {
+                            await Navigation.PopAsync();
+                            await DisplayAlert("Hata", "Ödeme sırasında hata oluştu", "Tamam");
+                        }
                     }
-                    else
+                    else if(Device.RuntimePlatform == "iOS")
                     {
-                        await Navigation.PopAsync();
-                        await DisplayAlert("Hata", "Ödeme sırasında hata oluştu", "Tamam");
+                        string jsonStr = val.Replace(@"<pre style=\""word-wrap: break-word; white-space: pre-wrap;\"">", string.Empty);
+
+                        jsonStr = jsonStr.Replace("</pre>", string.Empty);
+                        jsonStr = jsonStr.Replace(@"\", string.Empty);
+
+                        string last = jsonStr;
+
+                        ReturnMessageModel messageModel;
+                        if (jsonStr.Contains("<a dir"))
+                        {
+                            var fi = jsonStr.Substring(0, jsonStr.IndexOf("<a"));
+                            int ind = jsonStr.IndexOf("a>,") + 2;
+                            var se = jsonStr.Substring(ind, jsonStr.Length - ind);
+                            jsonStr = fi + "\"\"" + se;
+                            messageModel = JsonConvert.DeserializeObject<ReturnMessageModel>(jsonStr);
+                        }
+                        else
+                        {
+                            messageModel = JsonConvert.DeserializeObject<ReturnMessageModel>(last);
+                        }
+                        if (messageModel == null)
+                        {
+                            await Navigation.PopAsync();
+                            await DisplayAlert("Hata", "Ödeme sırasında hata oluştu", "Tamam");
+                            return;
+                        }
+                        if (messageModel.IsSuccess)
+                        {
+                            IsBusy = true;
+
+                            OrderCompalateRequestModel requestModel = new OrderCompalateRequestModel();
+                            requestModel.SelectedPackage = package;
+                            Uri httpUri = new Uri(string.Format(Constants.BASEURI + "User/OrderComplate", string.Empty));
+                            var httpContent = new StringContent(JsonConvert.SerializeObject(requestModel), Encoding.UTF8, "application/json");
+                            HttpResponseMessage message = await _client.PostAsync(httpUri, httpContent);
+                            if (message.IsSuccessStatusCode)
+                            {
+                                LoginResponseModel model = JsonConvert.DeserializeObject<LoginResponseModel>(await message.Content.ReadAsStringAsync());
+                                model.Ip = Constants.UserInfo.Ip;
+                                model.Token = Settings.Token;
+                                Settings.UserInfo = JsonConvert.SerializeObject(model);
+                                Settings.IsLogin = "true";
+                                Constants.UserInfo = model;
+                            }
+                            else
+                            {
+                                // The order was not completed, so the payment is not shown as successful.
+                                IsBusy = false;
+                                await Navigation.PopAsync();
+                                await DisplayAlert("Hata", "Ödeme sırasında hata oluştu", "Tamam");
+                                return;
+                            }
+
+                            IsBusy = false;
+
+                            await Navigation.PopToRootAsync();
+                            await DisplayAlert("Başarılı", "Ödeme başarılı", "Tamam");
+                        }
+                        else
+                        {
+                            await Navigation.PopAsync();
+                            await DisplayAlert("Hata", "Ödeme sırasında hata oluştu", "Tamam");
+                        }
                     }
                 }
-            }
+			}
+			catch (Exception ex)
+			{
+				// A result page that is no clean JSON, or a failed order request, ends as an
+				// unsuccessful payment.
+				Crashes.TrackError(ex);
+				IsBusy = false;
+				await Navigation.PopAsync();
+				await DisplayAlert("Hata", "Ödeme sırasında hata oluştu", "Tamam");
+			}
 		}
 
 		private async void CallPaySite()

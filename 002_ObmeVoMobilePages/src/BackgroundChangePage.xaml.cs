@@ -35,11 +35,11 @@ namespace ObmeVo.Mobile.Pages
 
                 //Get the photo to be decorated
 
-                var request = new WebClient();
-
-                // The whole picture is downloaded synchronously into memory before decoding; any
-                // network or decode failure lands in the catch and shows the generic error alert.
-                using (var stream = new MemoryStream(request.DownloadData(url)))
+                // The whole picture is downloaded into memory, without blocking the UI thread,
+                // before decoding; any network or decode failure lands in the catch and shows the
+                // generic error alert.
+                using (var request = new WebClient())
+                using (var stream = new MemoryStream(await request.DownloadDataTaskAsync(url)))
                 {
                     //Determine the size of the photo, the information of the long and the width
 
@@ -65,9 +65,12 @@ namespace ObmeVo.Mobile.Pages
                     SkiaCanvas.DrawBitmap(bitmap, info.Rect, paint);
                     SkiaCanvas.Flush();
 
-                    SKData Datas = surface.Snapshot().Encode();
+                    SKImage image = surface.Snapshot();
+                    SKData Datas = image.Encode();
 
                     DependencyService.Get<SettingService.ISavePhotosToAlbum>().SavePhotosWithStream(Datas.ToArray());
+                    // The native objects are released once the picture is saved.
+                    Datas.Dispose(); image.Dispose(); paint.Dispose(); surface.Dispose(); bitmap.Dispose();
 
                 }
                 // Reached only if every step above succeeded.

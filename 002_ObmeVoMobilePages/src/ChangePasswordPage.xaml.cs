@@ -38,37 +38,44 @@ namespace ObmeVo.Mobile.Pages
             // Shows the loading overlay, which covers the form until IsBusy is reset below.
             IsBusy = true;
 
-            Uri uri = new Uri(string.Format(Constants.BASEURI + "Auth/ChangePassword", string.Empty));
-
-            // Only checks that all three fields are non-empty; an empty field shows the
-            // text-length alert and the page stays open.
-            if (!string.IsNullOrEmpty(ENOldPassword.Text) && !string.IsNullOrEmpty(EntNewPassword.Text) && !string.IsNullOrEmpty(EntAgainNewPassword.Text))
+            try
             {
-                StringContent content = new StringContent(JsonConvert.SerializeObject(new ChangePasswordRequestModel()
+                Uri uri = new Uri(string.Format(Constants.BASEURI + "Auth/ChangePassword", string.Empty));
+
+                // Only checks that all three fields are non-empty; an empty field shows the
+                // text-length alert and the page stays open.
+                if (!string.IsNullOrEmpty(ENOldPassword.Text) && !string.IsNullOrEmpty(EntNewPassword.Text) && !string.IsNullOrEmpty(EntAgainNewPassword.Text))
                 {
-                    Password=ENOldPassword.Text,
-                    NewPassword=EntNewPassword.Text,
-                    AgainNewPassword=EntAgainNewPassword.Text
-                }), Encoding.UTF8, "application/json");
-                HttpResponseMessage response = await _client.PostAsync(uri, content);
-                // Success and failure both return to the previous page after the alert, so a
-                // failed attempt must be re-entered from scratch.
-                if (response.IsSuccessStatusCode)
-                {
-                    await DisplayAlert(Mobile.Resources.AppResources.SuccessTitle, Mobile.Resources.AppResources.SuccessMessage, Mobile.Resources.AppResources.OkText);
-                    await Navigation.PopAsync();
+                    StringContent content = new StringContent(JsonConvert.SerializeObject(new ChangePasswordRequestModel()
+                    {
+                        Password=ENOldPassword.Text,
+                        NewPassword=EntNewPassword.Text,
+                        AgainNewPassword=EntAgainNewPassword.Text
+                    }), Encoding.UTF8, "application/json");
+                    HttpResponseMessage response = await _client.PostAsync(uri, content);
+                    // Success and failure both return to the previous page after the alert, so a
+                    // failed attempt must be re-entered from scratch.
+                    if (response.IsSuccessStatusCode)
+                    {
+                        await DisplayAlert(Mobile.Resources.AppResources.SuccessTitle, Mobile.Resources.AppResources.SuccessMessage, Mobile.Resources.AppResources.OkText);
+                        await Navigation.PopAsync();
+                    }
+                    else
+                    {
+                        await DisplayAlert(Mobile.Resources.AppResources.ErrorTitle, Mobile.Resources.AppResources.ErrorMessage, Mobile.Resources.AppResources.OkText);
+                        await Navigation.PopAsync();
+                    }
+
                 }
                 else
                 {
-                    await DisplayAlert(Mobile.Resources.AppResources.ErrorTitle, Mobile.Resources.AppResources.ErrorMessage, Mobile.Resources.AppResources.OkText);
-                    await Navigation.PopAsync();
+                    await DisplayAlert(Mobile.Resources.AppResources.ErrorTitle, Mobile.Resources.AppResources.TextLenghtX, Mobile.Resources.AppResources.OkText);
+
                 }
-
             }
-            else
+            catch
             {
-                await DisplayAlert(Mobile.Resources.AppResources.ErrorTitle, Mobile.Resources.AppResources.TextLenghtX, Mobile.Resources.AppResources.OkText);
-
+                await DisplayAlert(Mobile.Resources.AppResources.ErrorTitle, Mobile.Resources.AppResources.ErrorMessage, Mobile.Resources.AppResources.OkText);
             }
             IsBusy = false;
         }

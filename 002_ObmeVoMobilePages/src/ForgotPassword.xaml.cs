@@ -27,28 +27,35 @@ namespace ObmeVo.Mobile.Pages
             // the request is in flight.
             IsBusy = true;
             AnimationView.Play();
-            if (!String.IsNullOrEmpty(TbEmail.Text))
+            try
             {
-
-                var uri = new Uri(string.Format(Constants.BASEURI + "Auth/ForgotPassword", string.Empty));
-                var content = new StringContent(JsonConvert.SerializeObject(new ForgotPasswordRequestModel() { Email = TbEmail.Text }), Encoding.UTF8, "application/json");
-
-                // Only the status code is checked; the response body is never read. A thrown
-                // network error skips the lines below, leaving the overlay shown.
-                if ((await client.PostAsync(uri, content)).IsSuccessStatusCode)
+                if (!String.IsNullOrEmpty(TbEmail.Text))
                 {
-                    await DisplayAlert(AppResources.SuccessTitle, AppResources.WarningMail, AppResources.OkText);
-                    await Navigation.PushAsync(new LoginPage());
+
+                    var uri = new Uri(string.Format(Constants.BASEURI + "Auth/ForgotPassword", string.Empty));
+                    var content = new StringContent(JsonConvert.SerializeObject(new ForgotPasswordRequestModel() { Email = TbEmail.Text }), Encoding.UTF8, "application/json");
+
+                    // Only the status code is checked; the response body is never read. A thrown
+                    // network error shows the error alert below.
+                    if ((await client.PostAsync(uri, content)).IsSuccessStatusCode)
+                    {
+                        await DisplayAlert(AppResources.SuccessTitle, AppResources.WarningMail, AppResources.OkText);
+                        await Navigation.PopAsync();
+                    }
+                    else
+                    {
+                        await DisplayAlert(AppResources.ErrorTitle, AppResources.ErrorMessage, AppResources.OkText);
+                    }
+
                 }
                 else
                 {
-                    await DisplayAlert(AppResources.ErrorTitle, AppResources.ErrorMessage, AppResources.OkText);
+                    await DisplayAlert(AppResources.ErrorTitle, AppResources.TextLenghtX, AppResources.OkText);
                 }
-
             }
-            else
+            catch
             {
-                await DisplayAlert(AppResources.ErrorTitle, AppResources.TextLenghtX, AppResources.OkText);
+                await DisplayAlert(AppResources.ErrorTitle, AppResources.ErrorMessage, AppResources.OkText);
             }
             // Runs after every alert branch, so the overlay hides only once the message is
             // dismissed.

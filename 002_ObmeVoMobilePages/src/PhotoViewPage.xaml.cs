@@ -61,9 +61,45 @@ namespace ObmeVo.Mobile.Pages
 			FinishPanel.IsVisible = false;
 			// Shows the package credit value and the user's remaining credits, e.g. "Crop - 10/7".
 			TbPackageDetail.Text = "Crop - " + Constants.UserInfo.Package.CreditValue + "/" + Constants.UserInfo.Credit;
-
+		}
+		/// <summary>
+		/// Tells the server which choice was made (1 when tr is true, else 0) and replaces UserInfo
+		/// with a successful reply. The reply carries no usable token, so the stored one is put back.
+		/// </summary>
+		private async Task DeleteMe(bool tr)
+		{
+			IsBusy = true;
+			int x = 0;
+			if (tr)
+			{
+				x = 1;
+			}
+			try
+			{
+				using (var client = new HttpClient())
+				{
+					client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+					client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", Constants.UserInfo.Token);
+					var request = await client.GetAsync(Constants.BASEURI + "User/DeleteMe/" + x);
+					if (request.IsSuccessStatusCode)
+					{
+						Constants.UserInfo = JsonConvert.DeserializeObject<LoginResponseModel>(await request.Content.ReadAsStringAsync()) ?? Constants.UserInfo;
+						Constants.UserInfo.Token = Settings.Token;
+					}
+				}
+			}
+			catch
+			{
+				await DisplayAlert(AppResources.ErrorTitle, AppResources.ErrorMessage, AppResources.OkText);
+			}
+			IsBusy = false;
+		}
+		protected async override void OnAppearing()
+		{
+			base.OnAppearing();
 			// Both popup results lead here: "SaveMood" calls DeleteMe with 1 and "InfoWait" with
-			// 0, then the page resets to the start state with the preview cleared.
+			// 0, then the page resets to the start state with the preview cleared. Only the page
+			// shown listens, so one answer is handled once.
 			MessagingCenter.Subscribe<string>(this, "SaveMood", async (arg) =>
 			{
 				await DeleteMe(true);
@@ -80,36 +116,16 @@ namespace ObmeVo.Mobile.Pages
 				FinishPanel.IsVisible = false;
 				ImageViewer.Source = null;
 			});
-
-		}
-		/// <summary>
-		/// Tells the server which choice was made (1 when tr is true, else 0) and replaces UserInfo
-		/// with the reply. The reply carries no usable token, so the stored one is put back.
-		/// </summary>
-		private async Task DeleteMe(bool tr)
-		{
-			IsBusy = true;
-			int x = 0;
-			if (tr)
-			{
-				x = 1;
-			}
-			using (var client = new HttpClient())
-			{
-				client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
-				client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", Constants.UserInfo.Token);
-				var request = await client.GetAsync(Constants.BASEURI + "User/DeleteMe/" + x);
-				Constants.UserInfo = JsonConvert.DeserializeObject<LoginResponseModel>(await request.Content.ReadAsStringAsync());
-				Constants.UserInfo.Token = Settings.Token;
-			}
-			IsBusy = false;
-		}
-		protected async override void OnAppearing()
-		{
-			base.OnAppearing();
 			// The media plugin must be initialized before any availability check or pick/take
 			// call.
 			await CrossMedia.Current.Initialize();
+		}
+		protected override void OnDisappearing()
+		{
+			base.OnDisappearing();
+			// A page left behind stops listening; OnAppearing subscribes again if it comes back.
+			MessagingCenter.Unsubscribe<string>(this, "SaveMood");
+			MessagingCenter.Unsubscribe<string>(this, "InfoWait");
 		}
 		private async void SetupSelect()
 		{
@@ -147,14 +163,12 @@ namespace ObmeVo.Mobile.Pages
 				{
 					Success = (imageFile) =>
 					{
-						// Reading the cropped file and starting the upload run off the UI thread
-						// here; CutImage marshals its UI updates back through
-						// BeginInvokeOnMainThread.
-						new Thread(new ThreadStart(() =>
+						// CutImage changes the page, alerts and navigates, so it runs on the UI
+						// thread; its upload does not block it.
+						Device.BeginInvokeOnMainThread(() =>
 						{
-							Thread.CurrentThread.IsBackground = true;
 							CutImage(File.ReadAllBytes(imageFile));
-						})).Start();
+						});
 					},
 					Faiure = async () =>
 					{
@@ -231,9 +245,9 @@ namespace ObmeVo.Mobile.Pages
 					{
 						if (request.StatusCode == HttpStatusCode.Unauthorized)
 						{
-							// On 401 the app is sent back to login. The success check below is
-							// then false, so the else branch still runs as well.
+							// On 401 the app is sent back to login, and nothing more is shown here.
 							Application.Current.MainPage = new NavigationPage(new LoginPage());
+							return;
 						}
 						if (request.IsSuccessStatusCode)
 						{
@@ -286,24 +300,37 @@ namespace ObmeVo.Mobile.Pages
 		}
 		/// <summary>
 		/// Downloads the processed image, saves it to the device album, and then refreshes UserInfo
-		/// from the server, restoring the locally stored token.
+		/// from a successful server reply, restoring the locally stored token.
 		/// </summary>
 		private async void Kaydet()
 		{
 			IsBusy = true;
-			WebClient myWebClient = new WebClient();
-			byte[] downloadData = myWebClient.DownloadData(_media.MediaUrl);
-			DependencyService.Get<SettingService.ISavePhotosToAlbum>().SavePhotosWithStream(downloadData);
-			using (var client = new HttpClient())
+			try
 			{
-				client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
-				client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", Constants.UserInfo.Token);
-				var request = await client.GetAsync(Constants.BASEURI + "Auth/AddLoginLog");
-				Constants.UserInfo = JsonConvert.DeserializeObject<LoginResponseModel>(await request.Content.ReadAsStringAsync());
-				Constants.UserInfo.Token = Settings.Token;
+				using (WebClient myWebClient = new WebClient())
+				{
+					byte[] downloadData = await myWebClient.DownloadDataTaskAsync(_media.MediaUrl);
+					DependencyService.Get<SettingService.ISavePhotosToAlbum>().SavePhotosWithStream(downloadData);
+				}
+				using (var client = new HttpClient())
+				{
+					client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+					client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", Constants.UserInfo.Token);
+					var request = await client.GetAsync(Constants.BASEURI + "Auth/AddLoginLog");
+					if (request.IsSuccessStatusCode)
+					{
+						Constants.UserInfo = JsonConvert.DeserializeObject<LoginResponseModel>(await request.Content.ReadAsStringAsync()) ?? Constants.UserInfo;
+						Constants.UserInfo.Token = Settings.Token;
+					}
+				}
+				IsBusy = false;
+				await DisplayAlert(AppResources.SuccessTitle, AppResources.SaveText, AppResources.OkText);
 			}
-			IsBusy = false;
-			await DisplayAlert(AppResources.SuccessTitle, AppResources.SaveText, AppResources.OkText);
+			catch
+			{
+				IsBusy = false;
+				await DisplayAlert(AppResources.ErrorTitle, AppResources.ErrorMessage, AppResources.OkText);
+			}
 		}
 
 		private async void BuBack_Tapped(object sender, EventArgs e)

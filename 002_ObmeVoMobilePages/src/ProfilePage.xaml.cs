@@ -107,11 +107,11 @@ namespace ObmeVo.Mobile.Pages
                 Uri requestUri = new Uri(string.Format(Constants.BASEURI + "User/ChangeProfileInfo", string.Empty));
                 StringContent stringContent = new StringContent(JsonConvert.SerializeObject(changeProfileRequestModel), Encoding.UTF8, "application/json");
                 HttpResponseMessage responseMessage = await _client.PostAsync(requestUri, stringContent);
-                // On 401 the app root is replaced with the login page, and the success check below
-                // then runs as well and shows the error alert.
+                // On 401 the app root is replaced with the login page, and nothing more is shown here.
                 if (responseMessage.StatusCode == System.Net.HttpStatusCode.Unauthorized)
                 {
                     Application.Current.MainPage = new NavigationPage(new LoginPage());
+                    return;
                 }
                 if (responseMessage.IsSuccessStatusCode)
                 {
@@ -147,8 +147,10 @@ namespace ObmeVo.Mobile.Pages
 
         private void BuExit_Tapped(object sender, EventArgs e)
         {
-            // Only the stored login flag is cleared; no navigation happens here.
+            // The stored login flag is cleared and, as the settings page's logout does, the root is
+            // replaced with the login page.
             Settings.IsLogin = "false";
+            Application.Current.MainPage = new NavigationPage(new LoginPage());
         }
 
         private async void BuAvatar_Tapped(object sender, EventArgs e)

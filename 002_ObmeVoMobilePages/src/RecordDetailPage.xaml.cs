@@ -62,13 +62,22 @@ namespace ObmeVo.Mobile.Pages
         private async void BuSave_Clicked(object sender, EventArgs e)
         {
             // Setting IsBusy shows the loading overlay; it is cleared only after the alert is
-            // dismissed, and an exception here leaves it shown.
+            // dismissed.
             IsBusy = true;
-            WebClient webClient = new WebClient();
-            // DownloadData is synchronous and blocks the UI thread until the whole image arrives.
-            byte[] img = webClient.DownloadData(imgUrl);
-            DependencyService.Get<ISavePhotosToAlbum>().SavePhotosWithStream(img);
-            await DisplayAlert(AppResources.SuccessTitle, AppResources.ImageSaveSuccessMessage, AppResources.OkText);
+            try
+            {
+                using (WebClient webClient = new WebClient())
+                {
+                    // Downloaded without blocking the UI thread while the image arrives.
+                    byte[] img = await webClient.DownloadDataTaskAsync(imgUrl);
+                    DependencyService.Get<ISavePhotosToAlbum>().SavePhotosWithStream(img);
+                }
+                await DisplayAlert(AppResources.SuccessTitle, AppResources.ImageSaveSuccessMessage, AppResources.OkText);
+            }
+            catch
+            {
+                await DisplayAlert(AppResources.ErrorTitle, AppResources.ErrorMessage, AppResources.OkText);
+            }
             IsBusy = false;
         }
     }

@@ -38,34 +38,42 @@ namespace ObmeVo.Mobile.Pages
             base.OnAppearing();
             IsBusy = true;
 
-            // Subscriptions are added on every OnAppearing and never removed here, so returning to
-            // this page after a detail view registers the handlers again; MessagingCenter may
-            // ignore the repeated subscriber, otherwise each delete would reload more than once.
+            // Subscriptions are added on every OnAppearing, so the ones from an earlier appearance
+            // are removed first and each delete reloads once.
+            MessagingCenter.Unsubscribe<DeletePopupPage, string>(this, "DeleteStart");
+            MessagingCenter.Unsubscribe<DeletePopupPage, string>(this, "DeleteEnd");
             MessagingCenter.Subscribe<DeletePopupPage, string>(this, "DeleteStart", (deletePage, strParam) => { DeleteStart(strParam); });
             MessagingCenter.Subscribe<DeletePopupPage, string>(this, "DeleteEnd", (deletePage, strParam) => { DeleteEnd(strParam); });
 
-            var uriGetMedias = new Uri(String.Format(Constants.BASEURI + "User/GetMedias", string.Empty));
-
-            var responseGetMedias = await _client.GetAsync(uriGetMedias);
-
-            // An expired session swaps the whole navigation stack for a fresh login page;
-            // execution still continues to the success check, which is false for 401.
-            if(responseGetMedias.StatusCode == HttpStatusCode.Unauthorized)
+            try
             {
-                Application.Current.MainPage = new NavigationPage(new LoginPage());
-            }
+                var uriGetMedias = new Uri(String.Format(Constants.BASEURI + "User/GetMedias", string.Empty));
 
-            if (responseGetMedias.IsSuccessStatusCode)
-            {
-                UserMediaResponse = JsonConvert.DeserializeObject<UserMediaResponseModel>(await responseGetMedias.Content.ReadAsStringAsync());
-                CVMedia.ItemsSource = UserMediaResponse.Medias;
+                var responseGetMedias = await _client.GetAsync(uriGetMedias);
 
-                // The warning shows only at exactly 25 items, the storage limit; a count above 25
-                // shows nothing.
-                if(UserMediaResponse.Medias.Count == 25)
+                // An expired session swaps the whole navigation stack for a fresh login page;
+                // execution still continues to the success check, which is false for 401.
+                if(responseGetMedias.StatusCode == HttpStatusCode.Unauthorized)
                 {
-                    await DisplayAlert(AppResources.SuccessTitle, AppResources.LimitText, AppResources.OkText);
+                    Application.Current.MainPage = new NavigationPage(new LoginPage());
                 }
+
+                if (responseGetMedias.IsSuccessStatusCode)
+                {
+                    UserMediaResponse = JsonConvert.DeserializeObject<UserMediaResponseModel>(await responseGetMedias.Content.ReadAsStringAsync());
+                    CVMedia.ItemsSource = UserMediaResponse.Medias;
+
+                    // The warning shows only at exactly 25 items, the storage limit; a count above 25
+                    // shows nothing.
+                    if(UserMediaResponse.Medias.Count == 25)
+                    {
+                        await DisplayAlert(AppResources.SuccessTitle, AppResources.LimitText, AppResources.OkText);
+                    }
+                }
+            }
+            catch
+            {
+                await DisplayAlert(AppResources.ErrorTitle, AppResources.ErrorMessage, AppResources.OkText);
             }
 
             IsBusy = false;
@@ -77,24 +85,31 @@ namespace ObmeVo.Mobile.Pages
         /// </summary>
         private async void DeleteEnd(string strParam)
         {
-            var uriGetMedias = new Uri(String.Format(Constants.BASEURI + "User/GetMedias", string.Empty));
-
-            var responseGetMedias = await _client.GetAsync(uriGetMedias);
-
-            if(responseGetMedias.StatusCode == HttpStatusCode.Unauthorized)
+            try
             {
-                Application.Current.MainPage = new NavigationPage(new LoginPage());
-            }
+                var uriGetMedias = new Uri(String.Format(Constants.BASEURI + "User/GetMedias", string.Empty));
 
-            if (responseGetMedias.IsSuccessStatusCode)
-            {
-                UserMediaResponse = JsonConvert.DeserializeObject<UserMediaResponseModel>(await responseGetMedias.Content.ReadAsStringAsync());
-                CVMedia.ItemsSource = UserMediaResponse.Medias;
+                var responseGetMedias = await _client.GetAsync(uriGetMedias);
 
-                if(UserMediaResponse.Medias.Count == 25)
+                if(responseGetMedias.StatusCode == HttpStatusCode.Unauthorized)
                 {
-                    await DisplayAlert(AppResources.SuccessTitle, AppResources.LimitText, AppResources.OkText);
+                    Application.Current.MainPage = new NavigationPage(new LoginPage());
                 }
+
+                if (responseGetMedias.IsSuccessStatusCode)
+                {
+                    UserMediaResponse = JsonConvert.DeserializeObject<UserMediaResponseModel>(await responseGetMedias.Content.ReadAsStringAsync());
+                    CVMedia.ItemsSource = UserMediaResponse.Medias;
+
+                    if(UserMediaResponse.Medias.Count == 25)
+                    {
+                        await DisplayAlert(AppResources.SuccessTitle, AppResources.LimitText, AppResources.OkText);
+                    }
+                }
+            }
+            catch
+            {
+                await DisplayAlert(AppResources.ErrorTitle, AppResources.ErrorMessage, AppResources.OkText);
             }
 
             IsBusy = false;

@@ -98,6 +98,12 @@ namespace ObmeVo.Tests
             Assert.Contains("alert: Success | We have sent you an email to reset your password. | [OK]", sent);
             Assert.Contains("== LoginPage", sent);
             Assert.Contains($"Mail to {email}", serverConsole.ToString());
+
+            app.Do("tap Forgot password", $"type TbEmail {email}");
+            app.GoOffline();
+            var offline = app.Do("tap Reset password", "show");
+            Assert.Contains("alert: Error | Something went wrong. Please try again. | [OK]", offline);
+            Assert.DoesNotContain("crash:", offline);
         }
 
         // Job 12
@@ -132,6 +138,12 @@ namespace ObmeVo.Tests
             Assert.Contains("| Something went wrong. Please try again. |", wrong);
             app.Do("back", "tap Settings", "tap Sign out");
             Assert.Contains("== MainPage", app.LogIn(email, "pw1"));
+
+            app.Do("tap TbFullName", "tap Change password", "type ENOldPassword pw1", "type EntNewPassword pw2", "type EntAgainNewPassword pw2");
+            app.GoOffline();
+            var offline = app.Do("tap Save", "show");
+            Assert.Contains("alert: Error | Something went wrong. Please try again. | [OK]", offline);
+            Assert.DoesNotContain("crash:", offline);
         }
     }
 }

@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
 using ObmeVo.Device;
@@ -121,6 +123,19 @@ namespace ObmeVo.Tests
             {
                 Plugin.InAppBilling.CrossInAppBilling.Store.PayPurchases = false;
             }
+        }
+
+        /// <summary>
+        /// Points the app at an address on this machine where nothing answers, as a phone that
+        /// went offline.
+        /// </summary>
+        public void GoOffline()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            ObmeVo.Mobile.Pages.Constants.BASEURI = $"http://127.0.0.1:{port}/api/";
         }
 
         public string Setting(string key)

@@ -61,6 +61,7 @@ namespace ObmeVo.Tests
         {
             using var app = AppSession.LoggedIn(_server, Photo());
             app.BuyPackage("Starter");
+            app.Do("tap Take a photo", "tap Electronics", "back", "back");
             Assert.Contains("label TbPackageDetail \"Crop - 5/5\"", app.Do("tap Take a photo", "tap Electronics", "show"));
 
             Assert.StartsWith("== popup PositiveAndNegativePage", app.Do("tap Camera", "back", "show"));
@@ -89,6 +90,32 @@ namespace ObmeVo.Tests
             Assert.Contains("== MainPage", noPackage);
         }
 
+        [Fact]
+        public void Crop_KeepsTheUserAndAlertsWhenTheServerFails()
+        {
+            using var app = AppSession.LoggedIn(_server, Photo());
+            app.BuyPackage("Starter");
+            app.Do("tap Take a photo", "tap Electronics", "tap Camera");
+            Constants.BASEURI = _server.Api + "missing/";
+            var refused = app.Do("tap Save", "tap positive", "show");
+            Assert.Contains("alert: Success | The picture was saved. | [OK]", refused);
+            Assert.Contains("label TbPackageDetail \"Crop - 5/5\"", refused);
+            Assert.DoesNotContain("crash:", refused);
+
+            Constants.BASEURI = _server.Api;
+            app.Do("tap Gallery");
+            using var client = new HttpClient();
+            client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", app.Setting("Token"));
+            client.GetAsync(_server.Api + "User/DeleteMe/0").Result.EnsureSuccessStatusCode();
+            Assert.Contains("alert: Error | Something went wrong. Please try again. | [OK]", app.Do("tap Save"));
+
+            app.GoOffline();
+            var offline = app.Do("tap positive", "tap Gallery", "show");
+            Assert.Contains("alert: Error | Something went wrong. Please try again. | [OK]", offline);
+            Assert.Contains("== MainPage", offline);
+            Assert.DoesNotContain("crash:", offline);
+        }
+
         // Jobs 8 and 9
         [Fact]
         public void Records_ShowTheCropsAndTheDetailSavesShowsAndDeletesOne()
@@ -109,7 +136,14 @@ namespace ObmeVo.Tests
             Assert.StartsWith("== popup DeletePopupPage", app.Do("tap Delete", "show"));
             Assert.Equal(2, Media(app.Do("tap No", "back", "show")).Length);
             app.Do($"tap {grid[1]}", "tap Delete", "tap Yes");
+            Assert.Contains("alert: Error | Something went wrong. Please try again. | [OK]", app.Do("tap Save"));
             Assert.Equal(new[] { grid[0] }, Media(app.Do("back", "show")));
+
+            app.Do("back");
+            app.GoOffline();
+            var offline = app.Do("tap My records", "show");
+            Assert.Contains("alert: Error | Something went wrong. Please try again. | [OK]", offline);
+            Assert.DoesNotContain("crash:", offline);
         }
 
         [Fact]

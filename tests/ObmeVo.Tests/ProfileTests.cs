@@ -38,7 +38,7 @@ namespace ObmeVo.Tests
             Assert.StartsWith("== ChangePasswordPage", app.Do("back", "tap Change password", "show"));
             Assert.StartsWith("== SecretTextView", app.Do("back", "tap Privacy policy", "show"));
             Assert.StartsWith("== DistanceSalesContactText", app.Do("back", "tap Distance sales contract", "show"));
-            app.Do("back", "tap BuExit");
+            Assert.StartsWith("== LoginPage", app.Do("back", "tap BuExit", "show"));
             Assert.Equal("false", app.Setting("IsLogin"));
         }
 

@@ -21,16 +21,25 @@ namespace ObmeVo.Mobile.Pages.Templates
         }
 
         /// <summary>
-        /// Loads the whole image into memory; the alert shows only if download and save both return
-        /// without throwing.
+        /// Loads the whole image into memory; the success alert shows only if download and save both
+        /// return without throwing, else the error alert.
         /// </summary>
         private async void BuSave_Clicked(object sender, EventArgs e)
         {
-            WebClient webClient = new WebClient();
-            byte[] bytes = webClient.DownloadData(_media.MediaUrl);
+            try
+            {
+                using (WebClient webClient = new WebClient())
+                {
+                    byte[] bytes = await webClient.DownloadDataTaskAsync(_media.MediaUrl);
 
-            DependencyService.Get<ISavePhotosToAlbum>().SavePhotosWithStream(bytes);
-            await DisplayAlert(AppResources.SuccessTitle, AppResources.ImageSaveSuccessMessage, AppResources.OkText);
+                    DependencyService.Get<ISavePhotosToAlbum>().SavePhotosWithStream(bytes);
+                }
+                await DisplayAlert(AppResources.SuccessTitle, AppResources.ImageSaveSuccessMessage, AppResources.OkText);
+            }
+            catch
+            {
+                await DisplayAlert(AppResources.ErrorTitle, AppResources.ErrorMessage, AppResources.OkText);
+            }
         }
 
         private async void BuChangeBack_Clicked(object sender, EventArgs e)
