@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
 using ObmeVo.Shared.Helpers;
 using SixLabors.ImageSharp;
 using SixLabors.ImageSharp.PixelFormats;
@@ -40,6 +42,15 @@ namespace ObmeVo.Tests
                 Assert.InRange(pixel.B, (255 + mark.B) / 2 - 2, (255 + mark.B) / 2 + 2);
                 Assert.InRange(pixel.R, (255 + mark.R) / 2 - 2, (255 + mark.R) / 2 + 2);
             }
+
+            // Calls at the same time each stamp and save their own picture.
+            var paths = Enumerable.Range(1, 16).Select(i => Path.Combine(dir, $"p{i}.png")).ToArray();
+            for (var i = 0; i < paths.Length; i++)
+                using (var image = new Image<Rgba32>(10 + i, 10))
+                    image.SaveAsPng(paths[i]);
+            Parallel.ForEach(paths, p => Watermark.Watermarkfunction(p, "_1"));
+            for (var i = 0; i < paths.Length; i++)
+                Assert.Equal(10 + i, Image.Identify(paths[i]).Width);
         }
     }
 }

@@ -12,33 +12,32 @@ namespace ObmeVo.Shared.Helpers
     public static class Watermark
     {
         /// <summary>
-        /// Static state shared by every call, so calls running at the same time overwrite each
-        /// other's images.
-        /// </summary>
-        private static Image<Rgba32> originImage;
-        private static Image<Rgba32> watermarkImage;
-
-        /// <summary>
         /// Saves a copy before stamping, then overwrites the source path with the stamped result.
+        /// Each call loads its own images and releases them at the end, so calls running at the
+        /// same time don't touch each other's images.
         /// </summary>
         public static void Watermarkfunction(string path,string iki)
         {
-            originImage = Image.Load<Rgba32>(path);
-            // The copy's name comes from replacing ".png" with iki plus "_Dormenex.png", so a path
-            // without ".png" overwrites the source here.
-            originImage.Save(path.Replace(".png", iki + "_Dormenex.png"));
-            // Relative path, so it resolves against the process working directory.
-            watermarkImage = Image.Load<Rgba32>("watermark.png");
-            ResizePic(watermarkImage, originImage.Width, originImage.Height);
-            // Drawn at half opacity from the top-left corner, so it covers the whole image once
-            // resized.
-            originImage.Mutate(i => i.DrawImage(watermarkImage, new Point(0, 0), 0.5F));
-            
-            
-            var filename = Path.GetFileNameWithoutExtension(path);
-            
-            
-            originImage.Save(path, new SixLabors.ImageSharp.Formats.Png.PngEncoder());
+            using (Image<Rgba32> originImage = Image.Load<Rgba32>(path))
+            {
+                // The copy's name comes from replacing ".png" with iki plus "_Dormenex.png", so a
+                // path without ".png" overwrites the source here.
+                originImage.Save(path.Replace(".png", iki + "_Dormenex.png"));
+                // Relative path, so it resolves against the process working directory.
+                using (Image<Rgba32> watermarkImage = Image.Load<Rgba32>("watermark.png"))
+                {
+                    ResizePic(watermarkImage, originImage.Width, originImage.Height);
+                    // Drawn at half opacity from the top-left corner, so it covers the whole image
+                    // once resized.
+                    originImage.Mutate(i => i.DrawImage(watermarkImage, new Point(0, 0), 0.5F));
+                }
+                
+                
+                var filename = Path.GetFileNameWithoutExtension(path);
+                
+                
+                originImage.Save(path, new SixLabors.ImageSharp.Formats.Png.PngEncoder());
+            }
         }
 
         /// <summary>
