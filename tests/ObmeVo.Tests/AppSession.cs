@@ -138,6 +138,17 @@ namespace ObmeVo.Tests
             ObmeVo.Mobile.Pages.Constants.BASEURI = $"http://127.0.0.1:{port}/api/";
         }
 
+        /// <summary>
+        /// A client that calls the server with this session's saved token, as another device of the
+        /// same user would.
+        /// </summary>
+        public System.Net.Http.HttpClient Client()
+        {
+            var client = new System.Net.Http.HttpClient();
+            client.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", Setting("Token"));
+            return client;
+        }
+
         public string Setting(string key)
         {
             var settings = Newtonsoft.Json.JsonConvert.DeserializeObject<System.Collections.Generic.Dictionary<string, string>>(File.ReadAllText(Path.Combine(Data, "settings.json")));

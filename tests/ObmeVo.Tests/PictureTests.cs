@@ -1,7 +1,6 @@
 using System.IO;
 using System.Linq;
 using System.Net.Http;
-using System.Net.Http.Headers;
 using ObmeVo.Mobile.Pages;
 using Plugin.Permissions;
 using Plugin.Permissions.Abstractions;
@@ -104,8 +103,7 @@ namespace ObmeVo.Tests
 
             Constants.BASEURI = _server.Api;
             app.Do("tap Gallery");
-            using var client = new HttpClient();
-            client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", app.Setting("Token"));
+            using var client = app.Client();
             client.GetAsync(_server.Api + "User/DeleteMe/0").Result.EnsureSuccessStatusCode();
             Assert.Contains("alert: Error | Something went wrong. Please try again. | [OK]", app.Do("tap Save"));
 
@@ -151,8 +149,7 @@ namespace ObmeVo.Tests
         {
             using var app = AppSession.LoggedIn(_server, Photo());
             app.BuyPackage("Plus");
-            using var client = new HttpClient();
-            client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", app.Setting("Token"));
+            using var client = app.Client();
             for (var i = 0; i < 24; i++)
             {
                 using var content = new MultipartFormDataContent { { new ByteArrayContent(File.ReadAllBytes(app.Photo)), "image_file", "file.png" } };
@@ -179,8 +176,7 @@ namespace ObmeVo.Tests
             Assert.Equal(SKColors.Red, png.GetPixel(5, 5));
             Assert.Equal(SKColors.Green, png.GetPixel(30, 5));
 
-            using var client = new HttpClient();
-            client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", app.Setting("Token"));
+            using var client = app.Client();
             client.GetAsync(_server.Api + "User/RemoveMediaById/" + media.Split('/').Last()).Result.EnsureSuccessStatusCode();
             Assert.Contains("alert: Error | The picture could not be processed. | [OK]", app.Do("tap Save"));
         }
