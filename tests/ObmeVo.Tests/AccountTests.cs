@@ -21,7 +21,6 @@ namespace ObmeVo.Tests
             return app;
         }
 
-        // Job 3
         [Fact]
         public void Register_CreatesTheUserAfterItsConsentText()
         {
@@ -53,7 +52,6 @@ namespace ObmeVo.Tests
             Assert.Contains("== RegisterPage", taken);
         }
 
-        // Job 4
         [Fact]
         public void Login_SavesTheSessionAndGivesAlertsForAnEmptyFieldAndAWrongPassword()
         {
@@ -73,7 +71,6 @@ namespace ObmeVo.Tests
             Assert.Contains(app.Setting("Token"), app.Setting("UserInfo"));
         }
 
-        // Job 5
         [Fact]
         public void ForgotPassword_SendsTheMailAndAlertsOnAnEmptyField()
         {
@@ -106,7 +103,6 @@ namespace ObmeVo.Tests
             Assert.DoesNotContain("crash:", offline);
         }
 
-        // Job 12
         [Fact]
         public void ChangePassword_ChangesItSoTheNewOneLogsIn()
         {

@@ -20,7 +20,6 @@ namespace ObmeVo.Tests
 {
     public class PaymentLibraryTests
     {
-        // Job 16
         [Fact]
         public void GetCardDetails_FindsBankBrandNetworkAndKind()
         {
@@ -60,7 +59,6 @@ namespace ObmeVo.Tests
             Assert.True(BinUtils.GetCardDetails(new BinRequest { FirstSixDigit = "54013" }).NotFound);
         }
 
-        // Job 17
         [Fact]
         public void GetPosBankFromUrl_TakesTheFirstHitAndDefaultsToIsbank()
         {
@@ -71,7 +69,6 @@ namespace ObmeVo.Tests
             Assert.Equal(PosBank.ISBANK, BankUtils.GetPosBankFromUrl("https://pos.unknown.example"));
         }
 
-        // Job 18
         [Fact]
         public void Converter_RoundTripsEachFormat()
         {
@@ -106,7 +103,6 @@ namespace ObmeVo.Tests
             Assert.Throws<ArgumentException>(() => "".ConvertToDictionary((PosType)7));
         }
 
-        // Job 19
         [Fact]
         public void PaymentBuilder_HandsTheFilledRequestToTheProvider()
         {
@@ -161,7 +157,6 @@ namespace ObmeVo.Tests
             Assert.Throws<ArgumentException>(() => ((PosType)7).ToValueString());
         }
 
-        // Job 20
         [Fact]
         public async Task WebClient_GetsAndPostsAndThrowsOnOtherStatuses()
         {

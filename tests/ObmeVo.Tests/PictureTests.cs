@@ -36,7 +36,6 @@ namespace ObmeVo.Tests
 
         static string[] Media(string screen) => screen.Split('\n').Select(l => l.Trim()).Where(l => l.StartsWith("image http")).Select(l => l.Substring(6)).ToArray();
 
-        // Job 6
         [Fact]
         public void MainPage_ShowsTheUserAsksForTheCameraAndOpensEachTile()
         {
@@ -54,7 +53,6 @@ namespace ObmeVo.Tests
             Assert.StartsWith("== SettingsPage", app.Do("back", "tap Settings", "show"));
         }
 
-        // Job 7
         [Fact]
         public void Crop_TakesAndPicksPhotosCountsCreditsAndSavesTheResult()
         {
@@ -114,7 +112,6 @@ namespace ObmeVo.Tests
             Assert.DoesNotContain("crash:", offline);
         }
 
-        // Jobs 8 and 9
         [Fact]
         public void Records_ShowTheCropsAndTheDetailSavesShowsAndDeletesOne()
         {
@@ -160,7 +157,6 @@ namespace ObmeVo.Tests
             Assert.Contains("alert: Success | You have reached the limit of 25 pictures. Delete some to make room. | [OK]", full);
         }
 
-        // Job 10
         [Fact]
         public void BackgroundChange_PutsThePictureOnThePickedColour()
         {

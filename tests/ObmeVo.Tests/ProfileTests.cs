@@ -14,7 +14,6 @@ namespace ObmeVo.Tests
             _server = server;
         }
 
-        // Job 11
         [Fact]
         public void Profile_SavesTitleAndPhoneAndAvatarAndOpensItsLinks()
         {
@@ -42,7 +41,6 @@ namespace ObmeVo.Tests
             Assert.Equal("false", app.Setting("IsLogin"));
         }
 
-        // Job 13
         [Fact]
         public void Packages_ShowsPersonalPackagesAndAPaidPurchaseAddsCredit()
         {
@@ -73,7 +71,6 @@ namespace ObmeVo.Tests
             Assert.StartsWith("== popup CropEnterPopupPage", app.Do("tap Take a photo", "show"));
         }
 
-        // Job 14
         [Fact]
         public void Settings_SwitchesTheLanguageAndLogsOut()
         {

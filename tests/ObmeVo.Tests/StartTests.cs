@@ -13,7 +13,6 @@ namespace ObmeVo.Tests
             _server = server;
         }
 
-        // Job 1
         [Fact]
         public void Start_ShowsTheTutorialThenTheMainPageForASavedLoginAndTheLoginPageWhenItsRefreshFails()
         {
@@ -30,7 +29,6 @@ namespace ObmeVo.Tests
             Assert.Contains("== LoginPage", refused);
         }
 
-        // Job 2
         [Fact]
         public void Tutorial_ShowsFivePagesThenTheLoginPage()
         {

@@ -11,7 +11,6 @@ namespace ObmeVo.Tests
 {
     public class WatermarkTests
     {
-        // Job 21
         [Fact]
         public void Watermarkfunction_KeepsACopyAndStampsThePicture()
         {
