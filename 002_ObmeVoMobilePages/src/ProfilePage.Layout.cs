@@ -26,9 +26,6 @@ namespace ObmeVo.Mobile.Pages
         private Lottie.Forms.AnimationView AnimationView;
         #endregion
 
-        #region Methods
-        #endregion
-
         #region Layout
         private static object GetResource(string key)
         {
