@@ -62,16 +62,16 @@ namespace ObmeVo.Mobile.Pages
 			TbPackageDetail.Text = "Crop - " + Constants.UserInfo.Package.CreditValue + "/" + Constants.UserInfo.Credit;
 		}
 		/// <summary>
-		/// Tells the server which choice was made (1 when tr is true, else 0) and replaces UserInfo
+		/// Tells the server which choice was made (1 when liked is true, else 0) and replaces UserInfo
 		/// with a successful reply. The reply carries no usable token, so the stored one is put back.
 		/// </summary>
-		private async Task DeleteMe(bool tr)
+		private async Task DeleteMe(bool liked)
 		{
 			IsBusy = true;
-			int x = 0;
-			if (tr)
+			int choice = 0;
+			if (liked)
 			{
-				x = 1;
+				choice = 1;
 			}
 			try
 			{
@@ -79,7 +79,7 @@ namespace ObmeVo.Mobile.Pages
 				{
 					client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
 					client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", Constants.UserInfo.Token);
-					var request = await client.GetAsync(Constants.BASEURI + "User/DeleteMe/" + x);
+					var request = await client.GetAsync(Constants.BASEURI + "User/DeleteMe/" + choice);
 					if (request.IsSuccessStatusCode)
 					{
 						Constants.UserInfo = JsonConvert.DeserializeObject<LoginResponseModel>(await request.Content.ReadAsStringAsync()) ?? Constants.UserInfo;
@@ -250,9 +250,9 @@ namespace ObmeVo.Mobile.Pages
 						}
 						if (request.IsSuccessStatusCode)
 						{
-							var x = await request.Content.ReadAsStringAsync();
+							var json = await request.Content.ReadAsStringAsync();
 
-							var media = JsonConvert.DeserializeObject<ObmeVo.Shared.Entities.Media>(x);
+							var media = JsonConvert.DeserializeObject<ObmeVo.Shared.Entities.Media>(json);
 							// Kept so that Save can download the processed image later.
 							_media = media;
 							Device.BeginInvokeOnMainThread(async () =>
@@ -262,7 +262,7 @@ namespace ObmeVo.Mobile.Pages
 								FinishPanel.IsVisible = true;
 								IsBusy = false;
 								// The popup's answer comes back through the "SaveMood" or
-								// "InfoWait" messages subscribed in the constructor.
+								// "InfoWait" messages subscribed in OnAppearing.
 								await PopupNavigation.Instance.PushAsync(new PositiveAndNegativePage(), true);
 								AnimationView.Pause();
 								if (Constants.UserInfo.Age == 1)
@@ -273,11 +273,11 @@ namespace ObmeVo.Mobile.Pages
 						}
 						else
 						{
-							var ms = await request.Content.ReadAsStringAsync();
+							var message = await request.Content.ReadAsStringAsync();
 							Device.BeginInvokeOnMainThread(async () =>
 							{
 								IsBusy = false;
-								await DisplayAlert(AppResources.ErrorTitle, ms, AppResources.OkText);
+								await DisplayAlert(AppResources.ErrorTitle, message, AppResources.OkText);
 								AnimationView.Pause();
 								await Navigation.PopToRootAsync();
 							});

@@ -7,9 +7,9 @@ namespace PelleVik.Core.Enums
         /// <summary>
         /// Gives the MIME type for each protocol; WebClient.Post uses it as the content type.
         /// </summary>
-        public static string ToValueString(this PosType currency)
+        public static string ToValueString(this PosType posType)
         {
-            switch (currency)
+            switch (posType)
             {
                 case PosType.Json:
                     return "application/json";

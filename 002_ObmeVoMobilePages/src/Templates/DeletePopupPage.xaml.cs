@@ -15,11 +15,11 @@ namespace ObmeVo.Mobile.Pages.Templates
     public partial class DeletePopupPage : PopupPage
     {
         HttpClient _client;
-        int ıd;
-        public DeletePopupPage(int ıd)
+        int id;
+        public DeletePopupPage(int id)
         {
             InitializeComponent();
-            this.ıd = ıd;
+            this.id = id;
             _client = new HttpClient();
             _client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
             // The token is read once here, so a token refreshed after the popup opens is not used
@@ -37,7 +37,7 @@ namespace ObmeVo.Mobile.Pages.Templates
 
             // The id is appended as a path segment. string.Format with no placeholders leaves the
             // text unchanged.
-            var uri = new Uri(string.Format(Constants.BASEURI + "User/RemoveMediaById/" + ıd.ToString(), string.Empty));
+            var uri = new Uri(string.Format(Constants.BASEURI + "User/RemoveMediaById/" + id.ToString(), string.Empty));
 
             var response = await _client.GetAsync(uri);
             // Unauthorized swaps the main page for login but does not close the popup.
