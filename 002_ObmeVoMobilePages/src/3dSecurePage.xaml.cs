@@ -65,20 +65,18 @@ namespace ObmeVo.Mobile.Pages
                         jsonStr = jsonStr.Replace(@"u003Cpre style=""word-wrap: break-word; white-space: pre-wrap;"">", string.Empty);
                         jsonStr = jsonStr.Replace("u003C/pre>", string.Empty);
 
-                        string last = jsonStr;
-
                         ReturnMessageModel messageModel;
                         if (jsonStr.Contains("<a dir"))
                         {
-                            var fi = jsonStr.Substring(0, jsonStr.IndexOf("<a"));
-                            int ind = jsonStr.IndexOf("a>,") + 2;
-                            var se = jsonStr.Substring(ind, jsonStr.Length - ind);
-                            jsonStr = fi + "\"\"" + se;
+                            var beforeLink = jsonStr.Substring(0, jsonStr.IndexOf("<a"));
+                            int afterLinkIndex = jsonStr.IndexOf("a>,") + 2;
+                            var afterLink = jsonStr.Substring(afterLinkIndex, jsonStr.Length - afterLinkIndex);
+                            jsonStr = beforeLink + "\"\"" + afterLink;
                             messageModel = JsonConvert.DeserializeObject<ReturnMessageModel>(jsonStr);
                         }
                         else
                         {
-                            messageModel = JsonConvert.DeserializeObject<ReturnMessageModel>(last);
+                            messageModel = JsonConvert.DeserializeObject<ReturnMessageModel>(jsonStr);
                         }
                         if (messageModel == null)
                         {
@@ -132,20 +130,18 @@ namespace ObmeVo.Mobile.Pages
                         jsonStr = jsonStr.Replace("</pre>", string.Empty);
                         jsonStr = jsonStr.Replace(@"\", string.Empty);
 
-                        string last = jsonStr;
-
                         ReturnMessageModel messageModel;
                         if (jsonStr.Contains("<a dir"))
                         {
-                            var fi = jsonStr.Substring(0, jsonStr.IndexOf("<a"));
-                            int ind = jsonStr.IndexOf("a>,") + 2;
-                            var se = jsonStr.Substring(ind, jsonStr.Length - ind);
-                            jsonStr = fi + "\"\"" + se;
+                            var beforeLink = jsonStr.Substring(0, jsonStr.IndexOf("<a"));
+                            int afterLinkIndex = jsonStr.IndexOf("a>,") + 2;
+                            var afterLink = jsonStr.Substring(afterLinkIndex, jsonStr.Length - afterLinkIndex);
+                            jsonStr = beforeLink + "\"\"" + afterLink;
                             messageModel = JsonConvert.DeserializeObject<ReturnMessageModel>(jsonStr);
                         }
                         else
                         {
-                            messageModel = JsonConvert.DeserializeObject<ReturnMessageModel>(last);
+                            messageModel = JsonConvert.DeserializeObject<ReturnMessageModel>(jsonStr);
                         }
                         if (messageModel == null)
                         {
