@@ -1,4 +1,3 @@
-using System.IO;
 using SixLabors.ImageSharp;
 using SixLabors.ImageSharp.PixelFormats;
 using SixLabors.ImageSharp.Processing;
@@ -16,13 +15,13 @@ namespace ObmeVo.Shared.Helpers
         /// Each call loads its own images and releases them at the end, so calls running at the
         /// same time don't touch each other's images.
         /// </summary>
-        public static void Watermarkfunction(string path,string iki)
+        public static void Watermarkfunction(string path,string copySuffix)
         {
             using (Image<Rgba32> originImage = Image.Load<Rgba32>(path))
             {
-                // The copy's name comes from replacing ".png" with iki plus "_Dormenex.png", so a
-                // path without ".png" overwrites the source here.
-                originImage.Save(path.Replace(".png", iki + "_Dormenex.png"));
+                // The copy's name comes from replacing ".png" with copySuffix plus "_Dormenex.png",
+                // so a path without ".png" overwrites the source here.
+                originImage.Save(path.Replace(".png", copySuffix + "_Dormenex.png"));
                 // Relative path, so it resolves against the process working directory.
                 using (Image<Rgba32> watermarkImage = Image.Load<Rgba32>("watermark.png"))
                 {
@@ -31,11 +30,7 @@ namespace ObmeVo.Shared.Helpers
                     // once resized.
                     originImage.Mutate(i => i.DrawImage(watermarkImage, new Point(0, 0), 0.5F));
                 }
-                
-                
-                var filename = Path.GetFileNameWithoutExtension(path);
-                
-                
+
                 originImage.Save(path, new SixLabors.ImageSharp.Formats.Png.PngEncoder());
             }
         }
