@@ -41,7 +41,7 @@ namespace ObmeVo.Mobile.Pages
         }
         async Task InitData()
         {
-            Uri uri = new Uri("" + string.Format(Constants.BASEURI + "Package/GetPackages", string.Empty));
+            Uri uri = new Uri(string.Format(Constants.BASEURI + "Package/GetPackages", string.Empty));
             HttpResponseMessage response = await _client.GetAsync(uri);
             if (response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
             {
@@ -123,15 +123,15 @@ namespace ObmeVo.Mobile.Pages
 
                     OrderCompalateRequestModel requestModel = new OrderCompalateRequestModel();
                     requestModel.SelectedPackage = package;
-                    Uri uri = new Uri("" + string.Format(Constants.BASEURI + "User/OrderComplate", string.Empty));
+                    Uri uri = new Uri(string.Format(Constants.BASEURI + "User/OrderComplate", string.Empty));
                     var content = new StringContent(JsonConvert.SerializeObject(requestModel), System.Text.Encoding.UTF8, "application/json");
                     _client.DefaultRequestHeaders.Accept.Add(new System.Net.Http.Headers.MediaTypeWithQualityHeaderValue("application/json"));
                     _client.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", Constants.UserInfo.Token);
                     HttpResponseMessage response = await _client.PostAsync(uri, content);
                     if (response.IsSuccessStatusCode)
                     {
-                        string contt = await response.Content.ReadAsStringAsync();
-                        LoginResponseModel loginResponseModel = JsonConvert.DeserializeObject<LoginResponseModel>(contt);
+                        string json = await response.Content.ReadAsStringAsync();
+                        LoginResponseModel loginResponseModel = JsonConvert.DeserializeObject<LoginResponseModel>(json);
                         loginResponseModel.Ip = Constants.UserInfo.Ip;
                         loginResponseModel.Token = Settings.Token;
                         Settings.UserInfo = JsonConvert.SerializeObject(loginResponseModel);
@@ -150,7 +150,7 @@ namespace ObmeVo.Mobile.Pages
                         }
                         Application.Current.MainPage = new NavigationPage(new MainPage());
                         
-                        string contStr = await (await _client.GetAsync(Constants.BASEURI + "Auth/AddLoginLog")).Content.ReadAsStringAsync();
+                        await (await _client.GetAsync(Constants.BASEURI + "Auth/AddLoginLog")).Content.ReadAsStringAsync();
                         TbPackageStatus.Text = Constants.UserInfo.Package.CreditValue.ToString() + "/" + Constants.UserInfo.Credit.ToString();
                     }
                 }
