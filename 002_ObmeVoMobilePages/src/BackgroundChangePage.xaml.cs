@@ -31,8 +31,6 @@ namespace ObmeVo.Mobile.Pages
                 // shared with the colour picker view.
                 var data = (ColorPickerViewModel)BindingContext;
 
-                _ = data.Color;
-
                 //Get the photo to be decorated
 
                 // The whole picture is downloaded into memory, without blocking the UI thread,

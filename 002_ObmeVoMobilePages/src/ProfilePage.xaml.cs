@@ -49,7 +49,6 @@ namespace ObmeVo.Mobile.Pages
             TbFullName.Text = Constants.UserInfo.FirstName + " " + Constants.UserInfo.LastName;
             TbTitle.Text = Constants.UserInfo.Title;
             TbTitle2.Text = Constants.UserInfo.Title;
-            TbTitle2.Text = Constants.UserInfo.Title;
             TbPhone.Text = Constants.UserInfo.Phone;
             if (Constants.UserInfo.Package != null)
             {
